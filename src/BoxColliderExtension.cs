@@ -1,0 +1,13 @@
+using Assets.Scripts.Utils;
+using UnityEngine;
+
+/// <summary>
+/// Options for how a box collider is extended.
+/// </summary>
+public enum BoxColliderExtension
+{
+    None,
+    Equally,
+    FillCorner,
+    EquallyAndFillCorner
+}
