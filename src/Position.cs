@@ -1,4 +1,3 @@
-using Assets.FenvilorLib.Unity3D.Services;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,4 @@
-using Assets.FenvilorLib.Unity3D.Utils.Extensions;
 using UnityEngine;
-using Assets.Scripts.Utils;
 
 /// <summary>
 /// Which size a fitted sprite is scaled against.

@@ -1,5 +1,6 @@
 using Assets.FenvilorLib.Unity3D.Animations;
 using Assets.FenvilorLib.Unity3D.Pages;
+using Flurry;
 using UnityEngine;
 
 namespace Assets.Scripts

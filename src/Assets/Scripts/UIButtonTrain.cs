@@ -1,6 +1,7 @@
 using System;
 using Assets.FenvilorLib.Unity3D.Animations;
 using Assets.FenvilorLib.Unity3D.Pages;
+using Flurry;
 using UnityEngine;
 
 namespace Assets.Scripts

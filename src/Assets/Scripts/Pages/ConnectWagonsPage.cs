@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.FenvilorLib.Unity3D.Animations;
 using Assets.FenvilorLib.Unity3D.Application;
-using Assets.FenvilorLib.Unity3D.BaseClasses;
 using Assets.FenvilorLib.Unity3D.Pages;
 using Assets.FenvilorLib.Unity3D.ResourcesHelpers;
 using Assets.FenvilorLib.Unity3D.StandardClassesExtended;
@@ -11,6 +10,7 @@ using Assets.FenvilorLib.Unity3D.Timer;
 using Assets.Scripts.Pages.Badges;
 using Assets.Scripts.Pages.ConnectWagons;
 using Assets.Scripts.Pages.TraceLetters;
+using Flurry;
 using UnityEngine;
 
 namespace Assets.Scripts.Pages

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using Assets.FenvilorLib.Unity3D.Application;
-using Assets.FenvilorLib.Unity3D.Audio;
 using Assets.FenvilorLib.Unity3D.NativePlugins;
 using Assets.FenvilorLib.Unity3D.Pages;
+using Flurry;
 using UnityEngine;
 
 namespace Assets.Scripts.Pages

@@ -1,6 +1,7 @@
 using Assets.FenvilorLib.Unity3D.Application;
 using Assets.FenvilorLib.Unity3D.MoreGames;
 using Assets.FenvilorLib.Unity3D.Pages;
+using Flurry;
 using UnityEngine;
 
 namespace Assets.Scripts.Pages

@@ -3,6 +3,7 @@ using Assets.FenvilorLib.Unity3D.Application;
 using Assets.FenvilorLib.Unity3D.Pages;
 using Assets.Scripts.Pages.Badges;
 using Assets.Scripts.Pages.ConnectTheDots;
+using Flurry;
 using UnityEngine;
 
 namespace Assets.Scripts.Pages

@@ -7,8 +7,6 @@ using Assets.FenvilorLib.Unity3D.Pages;
 using Assets.FenvilorLib.Unity3D.StandardClassesExtended;
 using Assets.FenvilorLib.Unity3D.Timer;
 using Assets.Scripts.Pages.Badges;
-using Assets.Scripts.Pages.LogicStages;
-using Assets.Scripts.Pages.Main;
 using Assets.Scripts.Pages.SelectLetter;
 using Assets.Scripts.Pages.TraceLetters;
 using UnityEngine;

@@ -7,6 +7,7 @@ using Assets.FenvilorLib.Unity3D.StandardClassesExtended;
 using Assets.FenvilorLib.Unity3D.Timer;
 using Assets.Scripts.Pages.Badges;
 using Assets.Scripts.Pages.TraceLetters;
+using Flurry;
 using UnityEngine;
 using System.Collections.Generic;
 using Assets.Scripts.Pages.SortBoxes;

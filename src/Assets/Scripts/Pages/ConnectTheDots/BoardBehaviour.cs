@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
-using Maps;
 using Assets.Scripts.Pages.ConnectTheDots;
-using Assets.FenvilorLib.Unity3D.NavigationController;
 using Assets.FenvilorLib.Unity3D.Timer;
 using Assets.FenvilorLib.Unity3D.Popup;
 using Random = UnityEngine.Random;

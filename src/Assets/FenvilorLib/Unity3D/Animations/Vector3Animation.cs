@@ -1,0 +1,19 @@
+using UnityEngine;
+
+namespace Assets.FenvilorLib.Unity3D.Animations
+{
+    /// <summary>
+    /// Animates a vector, e.g. a position; Tick gets the current value as a boxed Vector3.
+    /// </summary>
+    public class Vector3Animation : AnimationBase
+    {
+        public Vector3 From { get; set; }
+
+        public Vector3 To { get; set; }
+
+        protected override object GetValue(float progress)
+        {
+            return From + (To - From) * progress;
+        }
+    }
+}

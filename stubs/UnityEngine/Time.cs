@@ -1,0 +1,15 @@
+// Stand-in for the Unity engine (UnityEngine.Time): game time, advanced by the player loop.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float time { get; internal set; }
+
+        public static float deltaTime { get; internal set; } = Engine.FixedStep;
+
+        public static float fixedDeltaTime
+        {
+            get { return Engine.FixedStep; }
+        }
+    }
+}
