@@ -19,6 +19,7 @@ namespace UnityEngine
         private static readonly List<Component> _components = new List<Component>();
         private static readonly List<Object> _destroyQueue = new List<Object>();
         private static readonly Dictionary<string, MethodInfo> _methods = new Dictionary<string, MethodInfo>();
+        private static long _frame;
 
         /// <summary>
         /// Exceptions thrown by scripts; each is logged and the loop goes on, as in the engine.
@@ -39,6 +40,7 @@ namespace UnityEngine
             _components.Clear();
             _destroyQueue.Clear();
             Exceptions.Clear();
+            _frame = 0;
             Time.time = 0f;
             Time.deltaTime = FixedStep;
             Input.Clear();
@@ -87,7 +89,8 @@ namespace UnityEngine
         /// </summary>
         public static void Step()
         {
-            Time.time += FixedStep;
+            _frame++;
+            Time.time = (float)(_frame * (double)FixedStep);
             Time.deltaTime = FixedStep;
             Component[] snapshot = _components.ToArray();
             foreach (var component in snapshot)

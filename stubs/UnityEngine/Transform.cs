@@ -14,7 +14,16 @@ namespace UnityEngine
 
         public Vector3 localPosition { get; set; }
 
-        public Vector3 localEulerAngles { get; set; }
+        private Vector3 _localEulerAngles;
+
+        /// <summary>
+        /// Read back in 0..360, as the engine gives them (-90 reads 270).
+        /// </summary>
+        public Vector3 localEulerAngles
+        {
+            get { return _localEulerAngles; }
+            set { _localEulerAngles = new Vector3(Wrap(value.x), Wrap(value.y), Wrap(value.z)); }
+        }
 
         public Vector3 localScale { get; set; } = Vector3.one;
 
@@ -88,6 +97,12 @@ namespace UnityEngine
         private static float Divide(float a, float b)
         {
             return b == 0f ? a : a / b;
+        }
+
+        private static float Wrap(float angle)
+        {
+            angle %= 360f;
+            return angle < 0f ? angle + 360f : angle;
         }
 
         internal float WorldAngle

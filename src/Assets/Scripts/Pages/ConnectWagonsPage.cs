@@ -136,7 +136,7 @@ namespace Assets.Scripts.Pages
             currentSet = LettersSet.GetSets()
                 .FirstOrDefault(s => s.FirstLetter == currentLetter) ?? LettersSet.GetSets().First();
 
-            FlurryAgent.Instance.logEvent("activity_5_" + currentSet.FirstLetter);
+            FlurryAgent.Instance.logEvent("activity_5_" + currentSet.Name);
 
             ShowTrainsAndTask();
         }

@@ -309,7 +309,7 @@ namespace Assets.Scripts.Pages
 
                     IncorrectLamp.IsOn = false;
                     door.CloseDoor();
-                    Destroy(_freezeOnSecond);
+                    Destroy((DispatcherTimer)sender);
                 };
                 _freezeOnSecond.Begin();
             }
