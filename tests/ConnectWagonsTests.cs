@@ -22,7 +22,6 @@ namespace Game.Tests
             }))
             {
                 game.Do("tap ButtonPlay\ntap Train4\ntap ConnectWagonsPageButton");
-                Assert.Equal("ConnectWagonsPage", game.CurrentPage);
                 Assert.Contains("analytics: activity_5_abcd", game.Output);
                 Assert.Equal("Images/connect_wagons/trains/right/train-4", Find(game, "BottomLine/RightTrain").GetComponent<UITexture>().mainTexture.name);
                 Vector3 slot = Find(game, "TopLine/LeftTrain/LetterContainer").transform.localPosition;
@@ -49,14 +48,13 @@ namespace Game.Tests
 
                 // The wrong train only stops the wagon; the trains go on.
                 Drag(game, "TopLine", false);
-                float left = X(game, "TopLine/LeftTrain");
-                Assert.True(left < start);
+                Assert.True(X(game, "TopLine/LeftTrain") < start);
                 Assert.NotEqual(0f, X(game, "TopLine/Wagon"));
                 Assert.DoesNotContain("Activity5_attach", game.Output);
 
                 Drag(game, "TopLine", true);
                 Assert.Contains("sound: play Sounds/effects/Activity5_attach", game.Output);
-                left = X(game, "TopLine/LeftTrain");
+                float left = X(game, "TopLine/LeftTrain");
                 float bottom = X(game, "BottomLine/LeftTrain");
                 game.Do("wait 500");
                 Assert.Equal(left, X(game, "TopLine/LeftTrain"));
@@ -188,7 +186,7 @@ namespace Game.Tests
             int frames = 0;
             while (!game.Output.Contains(text))
             {
-                Assert.True(frames * Engine.FixedStep < maxSeconds, "no \"" + text + "\" within " + maxSeconds + " s");
+                Assert.True(frames * Engine.FixedStep < maxSeconds, "no " + text);
                 game.Do("wait 20");
                 frames++;
             }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Assets.FenvilorLib.Unity3D.Application;
 using Assets.Scripts;
 using Xunit;
@@ -167,6 +168,48 @@ namespace Game.Tests
                 game.Do("tap MoreGamesPage/HomeButton\nwait 100\ntap ButtonMoreGames\nwait 100\ntap com.example.abc.numbers");
                 Assert.Single(game.Scene.MoreGames.GetComponentsInChildren<Assets.FenvilorLib.Unity3D.MoreGames.UIMoreGames>(true));
                 Assert.Contains("device: RunOtherApp com.example.abc.numbers", game.Output);
+            }
+        }
+
+        [Fact]
+        public void SettingsComeBackWithTheirTypesAfterARestart()
+        {
+            using (var game = new TestGame())
+            {
+                Application.AppOptions.SelectLetter_LastLetter = 'e';
+                Application.AppOptions.ConnectWagonsSpeedCoeff = 1.4f;
+                Application.AppOptions.MenuEnabledTrain4 = true;
+
+                game.Restart();
+                Assert.Equal('e', Application.AppOptions.SelectLetter_LastLetter);
+                Assert.Equal(1.4f, Application.AppOptions.ConnectWagonsSpeedCoeff);
+                Assert.True(Application.AppOptions.MenuEnabledTrain4);
+                Assert.False(Application.AppOptions.MenuEnabledTrain5);
+            }
+        }
+
+        [Fact]
+        public void LetterZHasItsOwnRecordingOnlyInTheUnitedStates()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                foreach (var name in new[] { "en-US", "en-GB" })
+                {
+                    CultureInfo.CurrentCulture = new CultureInfo(name);
+                    CultureInfo.CurrentCulture.ClearCachedData();
+                    using (var game = new TestGame())
+                    {
+                        Application.MediaPlayer.SoundLetter('z');
+                        string expected = name == "en-US" ? "z_US" : "z";
+                        Assert.Contains("sound: play Sounds/voices/letters/" + expected + System.Environment.NewLine, game.Output);
+                    }
+                }
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+                CultureInfo.CurrentCulture.ClearCachedData();
             }
         }
     }

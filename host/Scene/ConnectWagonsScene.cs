@@ -1,6 +1,5 @@
 using System.Linq;
 using Assets.Scripts;
-using Assets.Scripts.Pages;
 using Assets.Scripts.Pages.ConnectWagons;
 using Assets.Scripts.Pages.TraceLetters;
 using UnityEngine;

@@ -31,7 +31,7 @@ namespace Host.Scene
             page.LettersBackgroundPartsLayout = SceneKit.Node(layout, "LettersBackgroundPartsLayout", 0f, 0f);
             page.Train = SceneKit.Texture(layout, "Train", null, 0f, 0f, 70, 110, 50);
             page.Train.gameObject.AddComponent<BoxCollider>();
-            // Bounds of the train are taken in this layout's space, which must be the UI root's.
+            // The page takes the train's bounds in the touch layout's space: it must be the UI root's.
             page.TouchLayout = SceneKit.Node(go, "TouchLayout", 0f, 0f).AddComponent<PointerManipulationReporter>();
 
             page.HomeButton = SceneKit.HomeButton(scene, go);
