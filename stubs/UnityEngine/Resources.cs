@@ -51,7 +51,7 @@ namespace UnityEngine
             byte[] header = new byte[24];
             using (var stream = File.OpenRead(file))
             {
-                stream.Read(header, 0, header.Length);
+                stream.ReadExactly(header, 0, header.Length);
             }
             return new Texture2D(ReadBigEndian(header, 16), ReadBigEndian(header, 20)) { name = path };
         }
