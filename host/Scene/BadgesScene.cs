@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Assets.FenvilorLib.Unity3D.Application;
 using Assets.FenvilorLib.Unity3D.Pages;
 using Assets.FenvilorLib.Unity3D.ResourcesHelpers;
-using Assets.Scripts;
 using Assets.Scripts.Pages.Badges;
 using UnityEngine;
 
@@ -61,9 +60,7 @@ namespace Host.Scene
 
             // Next returns to the page the badges were opened from (the activity, or the game picker).
             var next = SceneKit.Button(go, "NextButtonHint", scene.UiAtlas, "button_next", 452f, -200f, 100, 100, 20);
-            page.NextButtonHint = next.AddComponent<NextButtonHint>();
-            page.NextButtonHint.NextButton = next;
-            page.NextButtonHint.HandTexturePath = "Images/hand";
+            page.NextButtonHint = SceneKit.NextButtonHint(next, next);
             UIEventListener.Get(next).onClick += button => ApplicationBase.NavigationController.GoBack();
 
             page.BadgePrefub = BadgePrefab(scene, atlas);

@@ -44,9 +44,7 @@ namespace Host.Scene
 
             page.HomeButton = SceneKit.HomeButton(scene, go);
             page.NextButton = SceneKit.Button(go, "NextButton", scene.UiAtlas, "button_next", 452f, -324f, 100, 100, 100);
-            page.NextButtonHint = SceneKit.Node(go, "NextButtonHint", 0f, 0f).AddComponent<NextButtonHint>();
-            page.NextButtonHint.NextButton = page.NextButton;
-            page.NextButtonHint.HandTexturePath = "Images/hand";
+            page.NextButtonHint = SceneKit.NextButtonHint(SceneKit.Node(go, "NextButtonHint", 0f, 0f), page.NextButton);
 
             var layout = SceneKit.Node(go, "AchievementLayout", 0f, 0f);
             page.AchievementLayout = layout.AddComponent<WhistleAchievementLayout>();

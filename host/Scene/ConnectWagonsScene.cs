@@ -1,5 +1,4 @@
 using System.Linq;
-using Assets.Scripts;
 using Assets.Scripts.Pages.ConnectWagons;
 using Assets.Scripts.Pages.TraceLetters;
 using UnityEngine;
@@ -43,9 +42,7 @@ namespace Host.Scene
 
             var next = SceneKit.Button(go, "NextButton", scene.UiAtlas, "button_next", 430f, -20f, 100, 100, 20);
             next.SetActive(false);
-            page.NextButton = next.AddComponent<NextButtonHint>();
-            page.NextButton.NextButton = next;
-            page.NextButton.HandTexturePath = "Images/hand";
+            page.NextButton = SceneKit.NextButtonHint(next, next);
 
             page.HomeButton = SceneKit.HomeButton(scene, go);
 

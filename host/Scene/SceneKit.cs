@@ -1,6 +1,7 @@
 using Assets.FenvilorLib.Unity3D.Application;
 using Assets.FenvilorLib.Unity3D.Pages;
 using Assets.FenvilorLib.Unity3D.ResourcesHelpers;
+using Assets.Scripts;
 using UnityEngine;
 
 namespace Host.Scene
@@ -90,6 +91,17 @@ namespace Host.Scene
             var button = Button(page, "HomeButton", scene.UiAtlas, "button_home", -452f, 324f, 100, 100, 20);
             button.AddComponent<UIButtonNavigateTo>().TargetPanel = scene.Menu.gameObject;
             return button;
+        }
+
+        /// <summary>
+        /// The hint that points a hand at a page's next button, carried by holder.
+        /// </summary>
+        public static NextButtonHint NextButtonHint(GameObject holder, GameObject nextButton)
+        {
+            var hint = holder.AddComponent<NextButtonHint>();
+            hint.NextButton = nextButton;
+            hint.HandTexturePath = "Images/hand";
+            return hint;
         }
 
         /// <summary>

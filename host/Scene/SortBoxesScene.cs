@@ -1,5 +1,4 @@
 using Assets.FenvilorLib.Unity3D.Layout;
-using Assets.Scripts;
 using Assets.Scripts.Pages.SortBoxes;
 using UnityEngine;
 
@@ -43,9 +42,7 @@ namespace Host.Scene
             page.HomeButton = SceneKit.HomeButton(scene, go);
             // The page adds the next button's click handler to the hint's own object.
             var next = SceneKit.Button(go, "NextButtonHint", scene.UiAtlas, "button_next", 452f, -324f, 100, 100, 100);
-            page.NextButtonHint = next.AddComponent<NextButtonHint>();
-            page.NextButtonHint.NextButton = next;
-            page.NextButtonHint.HandTexturePath = "Images/hand";
+            page.NextButtonHint = SceneKit.NextButtonHint(next, next);
 
             page.AchivementsLayout = SceneKit.Node(go, "AchivementsLayout", 0f, 0f);
             page.AchivementsBackground = SceneKit.Sprite(page.AchivementsLayout, "AchivementsBackground", atlas, "white", 0f, 0f, 1024, 768, 110);

@@ -36,9 +36,7 @@ namespace Host.Scene
 
             page.HomeButton = SceneKit.HomeButton(scene, go);
             page.NextButton = SceneKit.Button(go, "NextButton", scene.UiAtlas, "button_next", 452f, -324f, 100, 100, 100);
-            page.NextButtonHint = SceneKit.Node(go, "NextButtonHint", 0f, 0f).AddComponent<NextButtonHint>();
-            page.NextButtonHint.NextButton = page.NextButton;
-            page.NextButtonHint.HandTexturePath = "Images/hand";
+            page.NextButtonHint = SceneKit.NextButtonHint(SceneKit.Node(go, "NextButtonHint", 0f, 0f), page.NextButton);
 
             page.AchivementsLayout = SceneKit.Node(go, "AchivementsLayout", 0f, 0f);
             page.AchivementsBackground = SceneKit.Sprite(page.AchivementsLayout, "AchivementsBackground", atlas, "white", 0f, 0f, 1024, 768, 90);

@@ -97,14 +97,6 @@ namespace UnityEngine
             }
         }
 
-        internal void ActivateTree(bool active)
-        {
-            if (active)
-            {
-                PropagateActive(true);
-            }
-        }
-
         internal void Attach(Component component)
         {
             component.gameObject = this;

@@ -82,9 +82,7 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            GameObject source = original as GameObject ?? ((Component)original).gameObject;
-            GameObject clone = Clone(source, null);
-            return original is GameObject ? (Object)clone : clone.GetComponent(original.GetType());
+            return Instantiate(original, null);
         }
 
         public static Object Instantiate(Object original, Transform parent)
@@ -114,7 +112,10 @@ namespace UnityEngine
             {
                 root.transform.SetParent(parent, true);
             }
-            root.ActivateTree(root.activeInHierarchy);
+            if (root.activeInHierarchy)
+            {
+                root.PropagateActive(true);
+            }
             return root;
         }
 
