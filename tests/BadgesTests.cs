@@ -52,6 +52,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void NewBadgesLeaveOutTheOnesAlreadyOwned()
+        {
+            var owned = Enumerable.Range(1, 27).Select(i => new BadgeModel(i.ToString(), 0f, 0f, i % 2)).ToArray();
+            using (var game = new TestGame(() => Save(owned)))
+            {
+                var page = game.Scene.Badges;
+                ApplicationBase.NavigationController.NavitageTo(page, new BadgesPageNavigationArgs(true));
+                game.Do("wait 100");
+                var offered = page.PocketPositions.SelectMany(pocket => pocket.GetComponentsInChildren<Badge>(true));
+                Assert.Equal(new[] { "28", "29", "30" }, offered.Select(b => b.BadgeImage.spriteName).OrderBy(n => n));
+            }
+        }
+
+        [Fact]
         public void SavedBadgesReturnToTheirBoardsAndAMoveSavesTheNewPlace()
         {
             using (var game = new TestGame(() => Save(new BadgeModel("7", -300f, 20f, 0), new BadgeModel("8", -50f, -30f, 1))))

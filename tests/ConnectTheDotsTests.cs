@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Globalization;
 using System.Threading;
+using Assets.FenvilorLib.Unity3D.Input;
 using Assets.Scripts;
 using Host;
 using UnityEngine;
@@ -93,6 +95,35 @@ namespace Game.Tests
                 Assert.Equal(0, line.GetComponent<UIWidget>().width);
                 game.Do("up\nwait 100");
                 Assert.Equal("MenuPage", game.CurrentPage);
+            }
+        }
+
+        [Fact]
+        public void ASecondFingerInTheFrameThatReachesTheLastDotIsIgnored()
+        {
+            using (var game = new TestGame(() => new OptionsProvider().ConnectDots_IntroNeedPlay = false))
+            {
+                game.Do(OpenActivity);
+                Transform dots = game.Find("LayoutDots").transform;
+                int last = dots.childCount - 1;
+                string commands = "";
+                for (int i = 0; i < last; i++)
+                {
+                    commands += Touch(i == 0 ? "down" : "move", Program.ScreenCentre(dots.GetChild(i).gameObject));
+                }
+                game.Do(commands);
+
+                // One report of the screen: the drawing finger on the last dot, a second finger down.
+                var reporter = game.Scene.ConnectTheDots.TouchLayout;
+                var report = (ManipulatedEventHandler)typeof(PointerManipulationReporter)
+                    .GetField("Manipulated", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(reporter);
+                report(reporter, new List<Pointer>
+                {
+                    new Pointer { Id = 0, Action = PointerActionEnum.Move, Position = Program.ScreenCentre(dots.GetChild(last).gameObject) },
+                    new Pointer { Id = 1, Action = PointerActionEnum.Down, Position = new Vector3(500f, 600f) }
+                });
+                game.Do("up\nwait 100");
+                Assert.Contains("sound: play Sounds/effects/Horn", game.Output);
             }
         }
 

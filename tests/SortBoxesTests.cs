@@ -124,6 +124,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ABoxHeldWhileItsHintRunsCanBeSortedAfterwards()
+        {
+            using (var game = Open('a', false))
+            {
+                // After the voice line and the door hint for 'a'; the box hint comes 6 s after the door opens.
+                game.Do("wait 16700");
+                OpenDoor(game);
+                Box box = CarBoxes().Single(b => b.GetLettert() == 'a');
+                Vector2 place = Program.ScreenCentre(box.gameObject);
+                game.Do(string.Format(CultureInfo.InvariantCulture, "down {0} {1}\nwait 6000", place.x, place.y));
+                Assert.True(box.HintHand.gameObject.activeInHierarchy);
+                game.Do("up\nwait 2000");
+                LoadBox(game, 'a');
+            }
+        }
+
+        [Fact]
         public void SetEndShowsTheWhistleThenTheBadges()
         {
             using (var game = Open('t', false))

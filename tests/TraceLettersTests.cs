@@ -12,7 +12,8 @@ using AppOptions = Assets.Scripts.OptionsProvider;
 namespace Game.Tests
 {
     /// <summary>
-    /// Job 9: activity 2, tracing letters with the train (1024x768 screen, design scale 0.5).
+    /// Job 9: activity 2, tracing letters with the train (1024x768 screen, design scale 0.5, unless
+    /// a test sets another).
     /// </summary>
     public class TraceLettersTests
     {
@@ -88,6 +89,50 @@ namespace Game.Tests
                 game.Do(lift);
                 Assert.Equal(1, Count(game.Output, "play Sounds/voices/Activity2_hint"));
                 Assert.Equal("Images/trace_letter/a/upper-a-0-rails", TextureOf(game, "Rails_0"));
+            }
+        }
+
+        [Fact]
+        public void UpperIFollowsLowerHOnATurkishDevice()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("tr-TR");
+            try
+            {
+                using (var game = Open(options => options.TraceLetters_LastLetter = 'h'))
+                {
+                    TraceLetters(game, "Hh");
+                    Assert.Equal("Images/trace_letter/h/upper-i-0-rails", TextureOf(game, "Rails_0"));
+                }
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        /// <summary>
+        /// At 3072x2304 the design scale is 1.5, and the middle arc of D has a 960 px radius.
+        /// </summary>
+        [Fact]
+        public void UpperDTracesOnALargeScreen()
+        {
+            Screen.width = 3072;
+            Screen.height = 2304;
+            try
+            {
+                using (var game = Open(null))
+                {
+                    TraceLetters(game, "AaBbCc");
+                    Trace(game, 'D');
+                    Assert.True(game.Find("TraceLettersPage/NextButton").activeInHierarchy);
+                    Assert.DoesNotContain("IncrementCountBackAnimations", game.Output);
+                }
+            }
+            finally
+            {
+                Screen.width = 1024;
+                Screen.height = 768;
             }
         }
 
@@ -187,7 +232,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Screen points (design units 2048x1536 y down, halved, y up) along a stroke: a line's
+        /// Screen points (design units 2048x1536 y down, scaled to the 4:3 screen, y up) along a stroke: a line's
         /// ends, or an arc every 8 px in its direction.
         /// </summary>
         private static List<Vector2> Points(Manipulation stroke)
@@ -215,7 +260,8 @@ namespace Game.Tests
 
         private static Vector2 ToScreen(Vector2 design)
         {
-            return new Vector2(design.x * 0.5f, 768f - design.y * 0.5f);
+            float scale = Screen.height / 1536f;
+            return new Vector2(design.x * scale, Screen.height - design.y * scale);
         }
 
         private static void AssertTrainAtStartOfA(TestGame game)

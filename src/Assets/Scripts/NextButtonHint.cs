@@ -50,8 +50,11 @@ namespace Assets.Scripts
 
         private void ShowHintAnimation()
         {
-            // Each tick adds a new Storyboard component; _hintAnimation keeps only the latest, so
-            // Stop halts only that one.
+            // Each tick replaces the previous Storyboard component, so they do not pile up.
+            if (_hintAnimation != null)
+            {
+                Destroy(_hintAnimation);
+            }
             _hintAnimation = NextButton.AddComponent<Storyboard>();
             _hintAnimation.Children.Clear();
 

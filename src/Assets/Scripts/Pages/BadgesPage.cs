@@ -111,6 +111,9 @@ namespace Assets.Scripts.Pages
                 Destroy(_hintTimer);
             if(_hintAnimation != null)
                 Destroy(_hintAnimation);            
+            var oldHintHand = SliderHandle.transform.Find("Hint hand");
+            if (oldHintHand != null)
+                Destroy(oldHintHand.gameObject);
 
             var navArg = arg as BadgesPageNavigationArgs;
             // The list and the board children are rebuilt on each visit, so badges from an earlier
@@ -244,7 +247,8 @@ namespace Assets.Scripts.Pages
 
         private void ShowNewAchivements()
         {
-            var allNotOpenedNums = new List<string>(_allAchivementsNames);            
+            // Badges the child already owns are left out, so a saved badge is never offered again.
+            var allNotOpenedNums = _allAchivementsNames.Except(_allBadges.Select(b => b.BadgeImage.spriteName)).ToList();
             allNotOpenedNums.Shuffle();
             // At most 4 new badges, one per pocket; PocketPositions needs at least that many
             // entries.

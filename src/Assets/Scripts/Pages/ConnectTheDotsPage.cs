@@ -116,6 +116,7 @@ namespace Assets.Scripts.Pages
 			// cannot act on the new round.
 			if(_hintTimer != null)
 			Destroy(_hintTimer);
+			_hintTimer = null;
 			if(_trainOnStation != null)
 			Destroy(_trainOnStation);
 			if(_trainAnimation != null)
@@ -238,7 +239,8 @@ namespace Assets.Scripts.Pages
 
 		/// <summary>
 		/// Ignored entirely while the hint or the train is animating. Afterwards _dots is empty, so
-		/// this early return also keeps the _dots[_indexCurrentDot] lookup below from running.
+		/// the early returns, here and for each pointer once the last dot starts the train, also
+		/// keep the _dots[_indexCurrentDot] lookup below from running.
 		/// </summary>
 		private void TouchFrameReported(object sender, List<Pointer> pointers)
 		{
@@ -246,6 +248,7 @@ namespace Assets.Scripts.Pages
 			RestartHintTimer();
 			foreach (var pointer in pointers)
 			{
+				if(_animationRun)return;
 				var pointerAction = pointer.Action;
 				// Converts the screen pixel to the background's local space: the origin moves to
 				// the screen centre, then the background offset is removed. Dot positions use the
@@ -372,6 +375,7 @@ namespace Assets.Scripts.Pages
 				_animationRun = false;
 				Line.End = Line.Begin;
 				Line.gameObject.SetActive(false);
+				Destroy(storyboard);
 			} ;
 
 			storyboard.Children.Add(vector3Animation);
@@ -644,13 +648,13 @@ namespace Assets.Scripts.Pages
             Application.MediaPlayer.SoundLetter(letter); 		    
 
 		    // Reuses a timer already on the board, so repeated taps share one component. The board
-		    // is un-highlighted 1.2 s after the tap.
+		    // is un-highlighted 1.2 s after the tap, and the timer then goes with its handlers.
 		    var watcher = board.gameObject.GetComponent<DispatcherTimer>() ?? board.gameObject.AddComponent<DispatcherTimer>();
 		    watcher.Interval = TimeSpan.FromMilliseconds(1200);
 		    watcher.Tick += (sender, args) =>
 		    {
 		        board.IsHighlighted = false;
-		        watcher.Stop();
+		        Destroy(watcher);
 		    };
 		    watcher.Begin();
 		}

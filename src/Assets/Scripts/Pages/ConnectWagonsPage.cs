@@ -526,9 +526,10 @@ namespace Assets.Scripts.Pages
 
         private void ShowLetters(TrainLine trainLine, char currentLetter, char incorrectLetter)
         {
-            // A new Random is created on each call; OnTapNextTask uses this field, so ShowLetters
+            // One Random is created on the first call and kept, so the two rows filled in the same
+            // millisecond do not draw the same side; OnTapNextTask uses this field, so ShowLetters
             // must run at least once before it.
-            random = new System.Random();
+            random = random ?? new System.Random();
             var rnd = random.Next(2);
             // rnd is 0 or 1 and decides which side carries the correct letter; the other side gets
             // the distractor.

@@ -504,12 +504,10 @@ namespace Assets.Scripts.Pages {
                 _indexCurrentPart++;
                 var part = parts[_indexCurrentPart];
                 var manipulations = part.Manipulations;
-                // Parts with no manipulations are shown solid straight away and skipped. The index
-                // is increased again here, on top of the increase at the start of the recursive
-                // call.
+                // Parts with no manipulations are shown solid straight away and skipped; the
+                // recursive call moves the index on to the following part.
                 if (manipulations.Count <= 0) {
                     ShowSolidPart(_indexCurrentPart);
-                    _indexCurrentPart++;
                     AnimateTrainToNextStart();
                     return;
                 }
@@ -861,7 +859,7 @@ namespace Assets.Scripts.Pages {
                         var ccwRaw = circle.Ccw == ((manipulationAngle - trainAngle) >= -angleThreshold);
                         if (manipulationAngle >= circle.StartAngle &&
                             manipulationAngle <= circle.EndAngle &&
-                            ccwRaw && distance < epsilon) {
+                            ccwRaw && difference < epsilon) {
                             epsilon = difference;
                             nearly = manipulationPoint;
                             nearlyManipulation = circle;

@@ -269,10 +269,12 @@ namespace Assets.Scripts.Pages.SelectLetter
         }
 
 		/// <summary>
-		/// Resets the door to closed with no hint shown. Any running animations are destroyed.
+		/// Resets the door to closed with no hint shown. Any running animations are destroyed, so
+		/// the shared lock their completion would clear is cleared here.
 		/// </summary>
 		public void Init()
 		{
+			_isAnimationRun = false;
 			WallLayout.depth = DefaultDepth;
 			SmallLetter.gameObject.SetActive(true);
 			transform.localPosition = new Vector3(transform.localPosition.x, MinYPosition);

@@ -107,7 +107,7 @@ namespace Assets.Scripts.Pages.SelectLetter
 					action();
 				}
 
-				Destroy(_attachTimer);
+				Destroy((DispatcherTimer)sender);
 			};
 
 			_attachTimer.Begin();
@@ -149,8 +149,8 @@ namespace Assets.Scripts.Pages.SelectLetter
         }
 
 		/// <summary>
-		/// Resets to state 1 at the default position and cancels any move or attach timer still
-		/// pending.
+		/// Resets to state 1 at the default position and cancels any move, with its looped sound,
+		/// or attach timer still pending.
 		/// </summary>
 		public void Init()
 		{
@@ -158,6 +158,7 @@ namespace Assets.Scripts.Pages.SelectLetter
 			transform.localPosition = DefaultPosition;
 
 			if (_trainAnimation != null) Destroy(_trainAnimation);
+			Application.MediaPlayer.StopSound("effects/trainMoving");
             if (_attachTimer != null) Destroy(_attachTimer);
 		}
 	}

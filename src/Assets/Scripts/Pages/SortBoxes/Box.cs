@@ -313,8 +313,9 @@ namespace Assets.Scripts.Pages.SortBoxes
 
         private void OnPress(bool isDown)
         {
-
-            if (!IsDraggable || _onWagon)
+            // The held box is still released while a hint runs, so its collider and the active
+            // box slot are given back.
+            if ((!IsDraggable && _activBox != this) || _onWagon)
             {
                 return;
             }

@@ -98,6 +98,7 @@ namespace Assets.Scripts.Pages.SortBoxes
             { 
                 Destroy(_trainAnimation);
             }
+            Application.MediaPlayer.StopSound("effects/trainMoving");
         }
 
         public void InitTrain(int selectedTrain)

@@ -670,8 +670,9 @@ namespace Assets.Scripts.Pages.TraceLetters
         /// </summary>
         private static void Add(char letter, Vector2 imagePosition, int zIndex, List<Manipulation> manipulations)
         {
-            // The lower-cased char is the task key, so 'A' and 'a' share one task.
-            var lowerCaseLetter = letter.ToString().ToLower()[0];
+            // The lower-cased char is the task key, so 'A' and 'a' share one task; the invariant
+            // culture keeps 'I' and 'i' together on a Turkish device too.
+            var lowerCaseLetter = letter.ToString().ToLowerInvariant()[0];
             // Linear search over at most the letters added so far.
             var task = AllTasks.FirstOrDefault(t => t.Letter.Equals(lowerCaseLetter));
             if(task == null)
