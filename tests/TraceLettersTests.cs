@@ -117,6 +117,8 @@ namespace Game.Tests
         [Fact]
         public void UpperDTracesOnALargeScreen()
         {
+            int width = Screen.width;
+            int height = Screen.height;
             Screen.width = 3072;
             Screen.height = 2304;
             try
@@ -131,8 +133,8 @@ namespace Game.Tests
             }
             finally
             {
-                Screen.width = 1024;
-                Screen.height = 768;
+                Screen.width = width;
+                Screen.height = height;
             }
         }
 
@@ -232,8 +234,8 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Screen points (design units 2048x1536 y down, scaled to the 4:3 screen, y up) along a stroke: a line's
-        /// ends, or an arc every 8 px in its direction.
+        /// Screen points (design units 2048x1536 y down, scaled to the 4:3 screen, y up) along a
+        /// stroke: a line's ends, or an arc every 8 px in its direction.
         /// </summary>
         private static List<Vector2> Points(Manipulation stroke)
         {
@@ -251,17 +253,24 @@ namespace Game.Tests
                 from = to;
                 to = (float)get("StartAngle");
             }
-            int steps = (int)Math.Ceiling(Math.Abs(to - from) * Mathf.Deg2Rad * radius * 0.5f / 8f);
+            int steps = (int)Math.Ceiling(Math.Abs(to - from) * Mathf.Deg2Rad * radius * Scale / 8f);
             return Enumerable.Range(0, steps + 1)
                 .Select(i => (from + (to - from) * i / steps) * Mathf.Deg2Rad)
                 .Select(a => ToScreen(centre + new Vector2(radius * Mathf.Cos(a), -radius * Mathf.Sin(a))))
                 .ToList();
         }
 
+        /// <summary>
+        /// Screen pixels per design unit on a 4:3 screen.
+        /// </summary>
+        private static float Scale
+        {
+            get { return Screen.height / 1536f; }
+        }
+
         private static Vector2 ToScreen(Vector2 design)
         {
-            float scale = Screen.height / 1536f;
-            return new Vector2(design.x * scale, Screen.height - design.y * scale);
+            return new Vector2(design.x * Scale, Screen.height - design.y * Scale);
         }
 
         private static void AssertTrainAtStartOfA(TestGame game)
